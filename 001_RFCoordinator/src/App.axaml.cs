@@ -249,9 +249,9 @@ namespace RFCoordinator
         // =======================================================================================================
         static OperatingSystemType GetOperatingSystemType()
         {
-            // The operating system is read from Avalonia's runtime platform service, so this must
-            // run after the framework has registered its services.
-            return  AvaloniaLocator.Current.GetService<IRuntimePlatform>().GetRuntimeInfo().OperatingSystem;
+            return OperatingSystem.IsWindows() ? OperatingSystemType.WinNT :
+                   OperatingSystem.IsMacOS() ? OperatingSystemType.OSX :
+                   OperatingSystem.IsLinux() ? OperatingSystemType.Linux : OperatingSystemType.Unknown;
         }
 
     }

@@ -22,6 +22,11 @@ public class TitleControl : UserControl
         set { SetValue(TitleProperty, value); }
     }
 
+    public TitleControl()
+    {
+        InitializeComponent(true);
+    }
+
     private bool max = false;
 
     /// <summary>

@@ -99,7 +99,7 @@ namespace RFCoordinator.Utilities
                     sr_SubScans.Fill = null;
                     sr_SubScans.GeometryFill = null;
                     sr_SubScans.GeometryStroke = null;
-                    sr_SubScans.TooltipLabelFormatter = chartPoint => "";
+                    sr_SubScans.YToolTipLabelFormatter = chartPoint => "";
                     // The subscan line is painted transparent with an empty tooltip, so the series
                     // is built and assigned but nothing of it is visible.
                     sr_SubScans.Stroke = new SolidColorPaint(SkiaSharp.SKColors.Transparent) { StrokeThickness = 1 };
@@ -120,7 +120,7 @@ namespace RFCoordinator.Utilities
                     sr_LastTrace.Fill = null;
                     sr_LastTrace.GeometryFill = null;
                     sr_LastTrace.GeometryStroke = null;
-                    sr_LastTrace.TooltipLabelFormatter = chartPoint => chartPoint.SecondaryValue.ToString("F2") + ", " + chartPoint.PrimaryValue.ToString("F0");
+                    sr_LastTrace.YToolTipLabelFormatter = chartPoint => chartPoint.Coordinate.SecondaryValue.ToString("F2") + ", " + chartPoint.Coordinate.PrimaryValue.ToString("F0");
                     // The colour index cycles through seven fixed colours, one step per call that
                     // shows the last trace, so consecutive traces differ; the default branch is
                     // never reached because the counter starts at zero and the modulo result stays
@@ -158,7 +158,7 @@ namespace RFCoordinator.Utilities
                     sr_Average.Fill = null;
                     sr_Average.GeometryFill = null;
                     sr_Average.GeometryStroke = null;
-                    sr_Average.TooltipLabelFormatter = chartPoint => "";
+                    sr_Average.YToolTipLabelFormatter = chartPoint => "";
                     sr_Average.Stroke = new SolidColorPaint(SkiaSharp.SKColors.White) { StrokeThickness = 1 };
                 }
 

@@ -2,9 +2,9 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 
-using MessageBox.Avalonia;
-using MessageBox.Avalonia.Enums;
-using MessageBox.Avalonia.DTO;
+using MsBox.Avalonia;
+using MsBox.Avalonia.Enums;
+using MsBox.Avalonia.Dto;
 using RFCoordinator.Models;
 
 namespace RFCoordinator.Utilities
@@ -54,13 +54,13 @@ namespace RFCoordinator.Utilities
                     Topmost = true,
                     ContentHeader = strTitle
                 };
-                var box = MessageBoxManager.GetMessageBoxStandardWindow(stdParams);
+                var box = MessageBoxManager.GetMessageBoxStandard(stdParams);
 
                 // The dialog needs an owner window. Without a main window the message is never
                 // shown, and the call returns normally.
                 if (AppData.m_MainWindow != null)
                 {
-                    await box.ShowDialog(AppData.m_MainWindow);
+                    await box.ShowWindowDialogAsync(AppData.m_MainWindow);
                 }
                 else
                 {
@@ -100,10 +100,10 @@ namespace RFCoordinator.Utilities
                     ContentHeader = strTitle
                 };
 
-                var box = MessageBoxManager.GetMessageBoxStandardWindow(stdParams);
+                var box = MessageBoxManager.GetMessageBoxStandard(stdParams);
                 if (AppData.m_MainWindow != null)
                 {
-                    var result = await box.ShowDialog(AppData.m_MainWindow);
+                    var result = await box.ShowWindowDialogAsync(AppData.m_MainWindow);
                     return (result == ButtonResult.Yes);
                 }
                 else
@@ -144,8 +144,8 @@ namespace RFCoordinator.Utilities
                     Topmost = true
                 };
 
-                var box = MessageBoxManager.GetMessageBoxStandardWindow(stdParams);
-                var result = await box.ShowDialog(AppData.m_MainWindow);
+                var box = MessageBoxManager.GetMessageBoxStandard(stdParams);
+                var result = await box.ShowWindowDialogAsync(AppData.m_MainWindow);
                 if (result == ButtonResult.Ok)
                 {
                     if (AppData.m_MainWindow != null)

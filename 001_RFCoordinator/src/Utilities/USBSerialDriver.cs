@@ -11,14 +11,14 @@ namespace RFCoordinator.Utilities
     public class USBSerialDriver
     {
         /// <summary>
-        /// Returns null when Avalonia has no IRuntimePlatform service registered. Every switch
-        /// below then falls through to return false.
+        /// Only Windows and macOS are looked at; on any other platform every switch below falls
+        /// through to return false.
         /// </summary>
         private static OperatingSystemType? GetOperatingSystemType()
         {
-            IRuntimePlatform platform = AvaloniaLocator.Current.GetService<IRuntimePlatform>();
-
-            return platform?.GetRuntimeInfo().OperatingSystem ?? null;
+            return OperatingSystem.IsWindows() ? OperatingSystemType.WinNT :
+                   OperatingSystem.IsMacOS() ? OperatingSystemType.OSX :
+                   OperatingSystem.IsLinux() ? OperatingSystemType.Linux : OperatingSystemType.Unknown;
         }
 
         /// <summary>

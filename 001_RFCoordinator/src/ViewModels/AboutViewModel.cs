@@ -1,11 +1,11 @@
 using CommunityToolkit.Mvvm.Input;
-using MessageBox.Avalonia;
+using MsBox.Avalonia;
 using RFCoordinator.Models;
 using System.Threading;
-using MessageBox.Avalonia.Enums;
+using MsBox.Avalonia.Enums;
 using RFCoordinator.Utilities;
 using ReactiveUI;
-using MessageBox.Avalonia.DTO;
+using MsBox.Avalonia.Dto;
 using Avalonia.Controls;
 
 namespace RFCoordinator.ViewModels

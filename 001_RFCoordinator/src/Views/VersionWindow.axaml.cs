@@ -10,8 +10,9 @@ using Avalonia.Common;
 using Avalonia.Controls;
 using Avalonia.Interactivity;
 using Avalonia.Markup.Xaml;
-using MessageBox.Avalonia;
-using MessageBox.Avalonia.Enums;
+using Avalonia.Threading;
+using MsBox.Avalonia;
+using MsBox.Avalonia.Enums;
 using RFCoordinator.Models;
 using RFCoordinator.Utilities;
 
@@ -116,7 +117,7 @@ namespace RFCoordinator.Views
 
             try
             {
-                await Task.Run(() =>
+                strLatestVersion = await Task.Run(() =>
                 {
                     using (var wb = new WebClient())
                     {
@@ -124,7 +125,7 @@ namespace RFCoordinator.Views
                         {
                             // Only the first text node whose nearest preceding start tag is
                             // "version" is used, and only when the root element is "theapp".
-                            using (var stringReader = new StringReader(wb.DownloadString("https://downloads.example/RemoteClient-Version.xml")))
+                            using (var stringReader = new StringReader(wb.DownloadString(Environment.GetEnvironmentVariable("RFCOORDINATOR_VERSION_URL") ?? "https://downloads.example/RemoteClient-Version.xml")))
                             {
                                 var reader = XmlReader.Create(stringReader);
                                 reader.MoveToContent();
@@ -162,14 +163,18 @@ namespace RFCoordinator.Views
                         {
                             // This catch swallows download and parse errors inside the task, so
                             // the outer catch only sees failures from Task.Run itself.
-                            string strError = $"ERROR: File:{S3Utils.__FILE__()}, Line{S3Utils.__LINE__()}, Message: {e.Message}";
+                            string strError = $"ERROR: File:{Support.__FILE__()}, Line{Support.__LINE__()}, Message: {e.Message}";
 
-                            var box = MessageBoxManager.GetMessageBoxStandardWindow("VERSION ERROR",
+                            // The box is a window, so it is made and shown on the UI thread.
+                            Dispatcher.UIThread.Post(() =>
+                            {
+                            var box = MessageBoxManager.GetMessageBoxStandard("VERSION ERROR",
                                 strError,
                                 ButtonEnum.Ok,
-                                Icon.None,
+                                MsBox.Avalonia.Enums.Icon.None,
                                 WindowStartupLocation.CenterScreen);
-                            box.Show();
+                            box.ShowWindowAsync();
+                            });
                             return null;
                         }
                     }

@@ -17,7 +17,7 @@ namespace Rfe.SpectrumAnalyzer
         /// <summary>
         /// The model number related to this radio module.
         /// </summary>
-        public Rfe.SpectrumAnalyzer.Rust.Model Model => _radioModule.Model;
+        public Rfe.SpectrumAnalyzer.Model Model => _radioModule.Model;
 
         /// <summary>
         /// If this radio module is an expansion radio module.

@@ -1,0 +1,7 @@
+namespace RFCoordinator.Models
+{
+    public enum AppState
+    {
+        IsStopped
+    }
+}
