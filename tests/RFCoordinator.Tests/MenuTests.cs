@@ -17,7 +17,7 @@ namespace RFCoordinator.Tests
             => NativeMenu.GetMenu(window).Items.OfType<NativeMenuItem>().SelectMany(m => m.Menu.Items.OfType<NativeMenuItem>()).Single(i => i.Header == header);
 
         [AvaloniaFact]
-        public void Menu_runs_About_and_Check_for_updates()
+        public void Menu_runs_About_and_Check_for_updates_and_Exit_closes_every_window()
         {
             MainWindow window = Ui.ShowMainWindow();
 
@@ -26,9 +26,9 @@ namespace RFCoordinator.Tests
             MenuItem(window, "Check for updates").Command.Execute(null);
             Assert.True(AppData.m_VersionWindow.IsVisible);
 
-            AppData.m_AboutBox.Close();
-            AppData.m_VersionWindow.Close();
-            window.Close();
+            MenuItem(window, "Exit").Command.Execute(null);
+            Assert.Empty(Ui.Desktop().Windows);
+            Assert.True(AppData.IsAppExiting);
         }
 
         [AvaloniaFact]
