@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Rfe;
@@ -91,7 +92,7 @@ namespace Rfe.Tests
             const string driverFolder = "/sys/bus/usb-serial/drivers/cp210x";
             var expectedPorts = Directory.Exists(driverFolder)
                 ? Directory.GetFileSystemEntries(driverFolder, "tty*").Select(p => "/dev/" + Path.GetFileName(p)).OrderBy(p => p).ToList()
-                : new() { };
+                : new List<string>();
 
             Assert.Equal(expectedPorts, SerialPort.SilabsCp210xPortNames().OrderBy(p => p).ToList());
             Assert.Equal(Directory.Exists(driverFolder) || Directory.Exists("/sys/module/cp210x"), SerialPort.IsSilabsCp210xDriverInstalled());
