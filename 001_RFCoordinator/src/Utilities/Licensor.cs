@@ -40,11 +40,15 @@ namespace RFCoordinator.Utilities
             return new ListBucketResult { contents = await RemoteS3.ListKeysAsync(account, $"{strFolder}/{strPrefix}") };
         }
 
-        public static async Task<bool> IsDeactivated(WhichAWSAccount account, string strLicenseKey)
+        /// <summary>
+        /// True when an object whose key starts with folder/prefix exists; a refused or failed look-up
+        /// gives false.
+        /// </summary>
+        private static async Task<bool> ObjectExists(WhichAWSAccount account, string strFolder, string strPrefix)
         {
             try
             {
-                ListBucketResult result = await ListBucketContentsAsync(account, DeactivatedKeysFolder, strLicenseKey);
+                ListBucketResult result = await ListBucketContentsAsync(account, strFolder, strPrefix);
                 return result.contents.Count >= 1;
             }
             catch (HttpRequestException)
@@ -53,22 +57,18 @@ namespace RFCoordinator.Utilities
             }
         }
 
+        public static Task<bool> IsDeactivated(WhichAWSAccount account, string strLicenseKey)
+        {
+            return ObjectExists(account, DeactivatedKeysFolder, strLicenseKey);
+        }
+
         /// <summary>
         /// True when an object whose key starts with folder/objectName exists; the object name
-        /// "KEY.SERIAL." then gives the associated licence key and serial number. A refused or failed
-        /// look-up gives false.
+        /// "KEY.SERIAL." then gives the associated licence key and serial number.
         /// </summary>
         public static async Task<bool> GetObject(WhichAWSAccount account, string strFolder, string strObjectName)
         {
-            try
-            {
-                ListBucketResult result = await ListBucketContentsAsync(account, strFolder, strObjectName);
-                if (result.contents.Count < 1)
-                {
-                    return false;
-                }
-            }
-            catch (HttpRequestException)
+            if (!await ObjectExists(account, strFolder, strObjectName))
             {
                 return false;
             }
