@@ -21,7 +21,7 @@ namespace RFCoordinator.ViewModels
 
         public void Cancel()
         {
-            _splashMessage = "Cancelling...";
+            SplashMessage = "Cancelling...";
             _cts.Cancel();
         }
 
