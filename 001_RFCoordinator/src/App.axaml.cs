@@ -249,9 +249,7 @@ namespace RFCoordinator
         // =======================================================================================================
         static OperatingSystemType GetOperatingSystemType()
         {
-            return OperatingSystem.IsWindows() ? OperatingSystemType.WinNT :
-                   OperatingSystem.IsMacOS() ? OperatingSystemType.OSX :
-                   OperatingSystem.IsLinux() ? OperatingSystemType.Linux : OperatingSystemType.Unknown;
+            return CurrentOperatingSystem.Type;
         }
 
     }

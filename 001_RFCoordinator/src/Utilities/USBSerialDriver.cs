@@ -16,9 +16,7 @@ namespace RFCoordinator.Utilities
         /// </summary>
         private static OperatingSystemType? GetOperatingSystemType()
         {
-            return OperatingSystem.IsWindows() ? OperatingSystemType.WinNT :
-                   OperatingSystem.IsMacOS() ? OperatingSystemType.OSX :
-                   OperatingSystem.IsLinux() ? OperatingSystemType.Linux : OperatingSystemType.Unknown;
+            return CurrentOperatingSystem.Type;
         }
 
         /// <summary>
