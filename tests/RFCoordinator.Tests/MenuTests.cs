@@ -45,9 +45,9 @@ namespace RFCoordinator.Tests
         }
 
         [AvaloniaTheory]
-        [InlineData("/RemoteClient-Version.xml", "1.0.1.0")]
-        [InlineData("/no-such-file.xml", "0.0.0.0")]
-        public async Task Check_for_updates_shows_the_served_version_or_0000(string path, string expected)
+        [InlineData("/RemoteClient-Version.xml", "1.0.1.0", null)]
+        [InlineData("/no-such-file.xml", "0.0.0.0", "404")]
+        public async Task Check_for_updates_shows_the_served_version_or_0000_and_the_error(string path, string expected, string? error)
         {
             MainWindow window = Ui.ShowMainWindow();
             string url = Environment.GetEnvironmentVariable("RFCOORDINATOR_VERSION_URL");
@@ -62,6 +62,12 @@ namespace RFCoordinator.Tests
                 var latest = versionWindow.FindControl<TextBlock>("LatestVersionTextBlock");
                 Assert.Equal(expected, await Ui.WaitFor(() => string.IsNullOrEmpty(latest.Text) ? null : latest.Text));
                 Assert.False(versionWindow.FindControl<Button>("BtnCheck").IsEnabled);
+                if (error != null)
+                {
+                    Window errorBox = await Ui.WaitForWindow("VERSION ERROR");
+                    Assert.Contains(error, Ui.TextOf(errorBox));
+                    errorBox.Close();
+                }
                 versionWindow.Close();
             }
             finally

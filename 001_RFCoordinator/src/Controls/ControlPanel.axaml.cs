@@ -140,7 +140,8 @@ public class ControlPanel : UserControl
                 if (IsFtpFileFound)
                 {
                     string strCsvContent = await MyFTP.DownloadContentAsync(AppData.Filename_DATA, strObjectName);
-                    // Content of null, or only one character, skips plotting and counting.
+                    // Content of null, or only one character, skips plotting and counting, but the
+                    // remote file is still removed and the wait screen closed.
                     if (null != strCsvContent && strCsvContent.Length > 1)
                     {
                         // ScanData.Read takes a path, so the content goes through a local file
@@ -157,9 +158,10 @@ public class ControlPanel : UserControl
                         
                         CountDownloads++;
                         MainWindowViewModel._ourControlPanel.Find<Label>("lblCountDownloads").Content = $"# Uploads: {CountDownloads}";
-                        
-                        oWaitScreen.Close(); 
                     }
+                    else await MyFTP.DeleteFile(strObjectName);
+
+                    oWaitScreen.Close(); 
                 }
                 
                 break;

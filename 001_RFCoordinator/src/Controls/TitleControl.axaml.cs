@@ -9,7 +9,7 @@ namespace RFCoordinator.Controls;
 
 public class TitleControl : UserControl
 {
-    public static readonly StyledProperty<object?> TitleProperty = AvaloniaProperty.Register<Label, object?>("Title", defaultBindingMode: BindingMode.TwoWay);
+    public static readonly StyledProperty<object?> TitleProperty = AvaloniaProperty.Register<TitleControl, object?>("Title", defaultBindingMode: BindingMode.TwoWay);
 
     internal Label TitleShow;
     internal Button Button_Min;

@@ -95,8 +95,9 @@ namespace RFCoordinator.Utilities
                                     // so far.
                                     if (2 == words.Count())
                                     {
-                                        Chart.TraceFrequenciesMHz.Add(Double.Parse(words[0], CultureInfo.InvariantCulture));
+                                        double dFrequencyMHz = Double.Parse(words[0], CultureInfo.InvariantCulture);
                                         Chart.TraceAmplitudesDBM.Add(Double.Parse(words[1], CultureInfo.InvariantCulture));
+                                        Chart.TraceFrequenciesMHz.Add(dFrequencyMHz);
                                     }
                                     break;
                             }

@@ -33,16 +33,16 @@ namespace RFCoordinator.Utilities
                     case OperatingSystemType.WinNT:
                         {
                             string path = @"SYSTEM\CurrentControlSet\Enum\USB\VID_10C4&PID_EA60";
-                            RegistryKey key = Registry.LocalMachine.OpenSubKey(path, RegistryKeyPermissionCheck.ReadSubTree, RegistryRights.QueryValues | RegistryRights.EnumerateSubKeys);
+                            using RegistryKey key = Registry.LocalMachine.OpenSubKey(path, RegistryKeyPermissionCheck.ReadSubTree, RegistryRights.QueryValues | RegistryRights.EnumerateSubKeys);
 
                             string path2 = @"HARDWARE\DEVICEMAP";
-                            RegistryKey key2 = Registry.LocalMachine.OpenSubKey(path2, RegistryKeyPermissionCheck.ReadSubTree, RegistryRights.QueryValues | RegistryRights.EnumerateSubKeys);
+                            using RegistryKey key2 = Registry.LocalMachine.OpenSubKey(path2, RegistryKeyPermissionCheck.ReadSubTree, RegistryRights.QueryValues | RegistryRights.EnumerateSubKeys);
                             if (null == key2)
                             {
                                 return false;
                             }
 
-                            RegistryKey key3 = key2.OpenSubKey("SERIALCOMM", RegistryKeyPermissionCheck.ReadSubTree, RegistryRights.QueryValues | RegistryRights.EnumerateSubKeys);
+                            using RegistryKey key3 = key2.OpenSubKey("SERIALCOMM", RegistryKeyPermissionCheck.ReadSubTree, RegistryRights.QueryValues | RegistryRights.EnumerateSubKeys);
                             if (key3 == null)
                             {
                                 return false;
@@ -77,7 +77,7 @@ namespace RFCoordinator.Utilities
                             int found_iTTY = 0;
                             String strTmpName = "0001";
 
-                            Process? p = Process.Start(new ProcessStartInfo
+                            using Process? p = Process.Start(new ProcessStartInfo
                             {
                                 FileName = "ls",
                                 Arguments = "-al /dev",
@@ -158,7 +158,7 @@ namespace RFCoordinator.Utilities
                     case OperatingSystemType.WinNT:
                         {
                             string path = @"SYSTEM\CurrentControlSet\Enum\USB\VID_10C4&PID_EA60";
-                            RegistryKey key = Registry.LocalMachine.OpenSubKey(path, RegistryKeyPermissionCheck.ReadSubTree, RegistryRights.QueryValues | RegistryRights.EnumerateSubKeys);
+                            using RegistryKey key = Registry.LocalMachine.OpenSubKey(path, RegistryKeyPermissionCheck.ReadSubTree, RegistryRights.QueryValues | RegistryRights.EnumerateSubKeys);
                             if (key == null)
                             {
                                 return false;
@@ -171,16 +171,16 @@ namespace RFCoordinator.Utilities
                                 // instead of moving on to the next subkey.
                                 try
                                 {
-                                    RegistryKey key2 = key.OpenSubKey(strKey, RegistryKeyPermissionCheck.ReadSubTree, RegistryRights.QueryValues | RegistryRights.EnumerateSubKeys);
+                                    using RegistryKey key2 = key.OpenSubKey(strKey, RegistryKeyPermissionCheck.ReadSubTree, RegistryRights.QueryValues | RegistryRights.EnumerateSubKeys);
                                     if (key2 != null)
                                     {
                                         Object o = key2.GetValue("FriendlyName");
                                         if (o != null)
                                         {
-                                            RegistryKey key3 = key2.OpenSubKey("Device Parameters", RegistryKeyPermissionCheck.ReadSubTree, RegistryRights.QueryValues);
+                                            using RegistryKey key3 = key2.OpenSubKey("Device Parameters", RegistryKeyPermissionCheck.ReadSubTree, RegistryRights.QueryValues);
                                             if (key3 != null)
                                             {
-                                                String strPortName = key3.GetValue("PortName").ToString();
+                                                String strPortName = key3.GetValue("PortName")?.ToString();
                                                 strDriverName = o.ToString();
 
                                                 return true;
@@ -202,7 +202,7 @@ namespace RFCoordinator.Utilities
                         } break;
                     case OperatingSystemType.OSX:
                         {
-                            Process? p = Process.Start(new ProcessStartInfo
+                            using Process? p = Process.Start(new ProcessStartInfo
                             {
                                 FileName = "ls",
                                 Arguments = "-l /System/Library/DriverExtensions",
@@ -265,7 +265,7 @@ namespace RFCoordinator.Utilities
                 {
                     case OperatingSystemType.OSX:
                         {
-                            Process? p = Process.Start(new ProcessStartInfo
+                            using Process? p = Process.Start(new ProcessStartInfo
                             {
                                 FileName = "ioreg",
                                 Arguments = "-rc AppleUSBSLCOM",

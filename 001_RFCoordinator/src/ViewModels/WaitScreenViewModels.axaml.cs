@@ -21,7 +21,7 @@ namespace RFCoordinator.ViewModels
 
         public void Cancel()
         {
-            _waitMessage = "Cancelling...";
+            WaitMessage = "Cancelling...";
             _cts.Cancel();
         }
 

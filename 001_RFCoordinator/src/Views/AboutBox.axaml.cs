@@ -50,11 +50,11 @@ namespace RFCoordinator.Views
                         {
                             // The licence file is passed as a relative path, so it is looked up in
                             // the working directory.
-                            _ = Process.Start("notepad.exe", "RFCoordinator-License.txt");
+                            Process.Start("notepad.exe", "RFCoordinator-License.txt")?.Dispose();
                         }
                         else if (Avalonia.Platform.OperatingSystemType.OSX == AppData.OurOperatingSystemType)
                         {
-                            Process? process = System.Diagnostics.Process.Start(new ProcessStartInfo
+                            using Process? process = System.Diagnostics.Process.Start(new ProcessStartInfo
                             {
                                 FileName = "open",
                                 Arguments = $"-a TextEdit RFCoordinator-License.txt",

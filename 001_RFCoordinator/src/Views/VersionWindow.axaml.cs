@@ -172,7 +172,7 @@ namespace RFCoordinator.Views
                                 strError,
                                 ButtonEnum.Ok,
                                 MsBox.Avalonia.Enums.Icon.None,
-                                WindowStartupLocation.CenterScreen);
+                                windowStartupLocation: WindowStartupLocation.CenterScreen);
                             box.ShowWindowAsync();
                             });
                             return null;
