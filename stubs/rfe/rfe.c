@@ -1,5 +1,5 @@
 /* Stand-in for the native `rfe` library that drives RF Explorer devices: the 17 functions that the
- * C# bindings in 002_Rfe import. Model data is from the published RF Explorer specifications; the
+ * C# bindings in Rfe import. Model data is from the published RF Explorer specifications; the
  * CP210x functions look at this machine through Linux sysfs. Built with gcc as librfe.so. */
 #include <dirent.h>
 #include <stdbool.h>
