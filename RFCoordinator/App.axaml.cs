@@ -145,7 +145,6 @@ namespace RFCoordinator
                     {
                         strHostname = AppData.Hostnames[i];
 
-                        MyFTP fnord8 = new MyFTP();
                         bIsValidHostname = await MyFTP.IsValidHostname(strHostname);
 
                         if (bIsValidHostname)
@@ -197,7 +196,6 @@ namespace RFCoordinator
                         // number, e.g. key K and serial S give "K.S.DATA.csv", so it depends on
                         // HandleRegistration having set both.
                         string strRemoteFilename = $"{Licensor.AssociatedLicenseKey}.{Licensor.AssociatedSerialNumber}.DATA.csv";
-                        MyFTP myFTP = new MyFTP();
                         if (await MyFTP.DoesFileExist(strRemoteFilename))
                         {
                             await MyFTP.DeleteFile(strRemoteFilename);

@@ -78,14 +78,9 @@ public class ControlPanel : UserControl
     /// </summary>
     public async void btn_OnClick(object sender, RoutedEventArgs e)
     {
-        Window    oMainWin1 = MainWindowViewModel._ourMainWindow.Find<Window>("MainWin1");
-        UserControl oControlPane = MainWindowViewModel._ourControlPanel.Find<UserControl>("CtrlPnl1");
-        CartesianChart oSpecChart = oMainWin1.Find<CartesianChart>("LvChart1");
-        
         var btn = sender as Button;
         var btnStart = this.Find<Button>("btnStart");
         var btnStop = this.Find<Button>("btnStop");
-        var btnExit = this.Find<Button>("btnExit");
 
         if (1 != AppData.RegistrationStatus)
         {
@@ -107,7 +102,6 @@ public class ControlPanel : UserControl
                 var oWaitScreen  = new WaitScreen { DataContext = oWaitVM };
                 oWaitScreen.Show();
                 
-                var oFtp = new MyFTP();
                 // A leftover file is removed first, so the wait below only succeeds on a fresh
                 // upload.
                 bool IsFtpFileFound = await MyFTP.DoesFileExist(strObjectName);

@@ -28,9 +28,7 @@ namespace RFCoordinator.Views
         }
         public void btn_OnClick(object sender, RoutedEventArgs e)
         {
-            Button btnClose = this.Find<Button>("btnClose");
-
-            Button thisButton = (Button)(sender as Button);
+            Button thisButton = sender as Button;
             string whichButton = thisButton.Name;
 
             // Dispatch is by the button's Name, so renaming a button in the XAML takes it out of

@@ -9,8 +9,6 @@ namespace RFCoordinator.Views
         public WaitScreen()
         {
             InitializeComponent();
-            // The lookup result is never used, and the label in the markup has no name.
-            var lbl = this.Find<Label>("lblAppName");
         }
 
         public void InitializeComponent(bool loadXaml = true, bool attachDevTools = true)
