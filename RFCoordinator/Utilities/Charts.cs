@@ -241,7 +241,7 @@ namespace RFCoordinator.Utilities
 					oDataToPlot[i] = new ObservablePoint(Models.Chart.TraceFrequenciesMHz[i], Models.Chart.TraceAmplitudesDBM[i]);
 				}
 
-				var series3 = new LineSeries<ObservablePoint>
+				var sr_LastTrace = new LineSeries<ObservablePoint>
 				{
 					Values = oDataToPlot,
 					Fill = null, // Remove fill
@@ -252,7 +252,7 @@ namespace RFCoordinator.Utilities
 						StrokeThickness = 1
 					}
 				};
-				lvChart.Series = new ISeries[] { series3 };
+				lvChart.Series = new ISeries[] { sr_LastTrace };
             }
 			catch (Exception ex)
 			{

@@ -178,17 +178,17 @@ namespace RFCoordinator.Utilities
         {
             string strNewline = Environment.NewLine;
 
-            var str1 = "The application failed to detect an RF Explorer device -- the most common causes are mentioned below...";
-            var str2 = String.Format("(1) Please check that the Silicon Labs USB driver is properly installed. The latest CP210x VCP Windows and Mac OSXdrivers can be downloaded from here:{0}{1}", strNewline, "https://www.silabs.com/developers/usb-to-uart-bridge-vcp-drivers?tab=downloads");
-            var str4 = String.Format("(2) Please try a different USB cable -- they are not all created equal.  An RF Explorer device requires that a cable support BOTH power and data.  This is the most common problem.");
-            var str5 = String.Format("(3) Another common problem is the USB cable is not securely attached to the device. Make sure the cable is pushed all the way in.");
-            var str6 = String.Format("(4) Using the built-in LCD Menu, check that the baud rate is set to 500 Kbps (and not 2.4 Kbps).");
-            var str7 = String.Format("(5) Make sure the device is in 'Scan' mode and NOT displaying the LCD menu.");
-            var str8 = String.Format("(6) On Windows, check that Device Manager sees the Silicon Labs CP210x USB driver under the 'Ports' node.\nOn MacOS, open a terminal window and run the command 'ls /dev/tty.SLAB'.  If the device is recognized\nthen the response should be '/dev/tty.SLAB_USBtoUART'");
+            var strIntro = "The application failed to detect an RF Explorer device -- the most common causes are mentioned below...";
+            var strCause1 = String.Format("(1) Please check that the Silicon Labs USB driver is properly installed. The latest CP210x VCP Windows and Mac OSXdrivers can be downloaded from here:{0}{1}", strNewline, "https://www.silabs.com/developers/usb-to-uart-bridge-vcp-drivers?tab=downloads");
+            var strCause2 = String.Format("(2) Please try a different USB cable -- they are not all created equal.  An RF Explorer device requires that a cable support BOTH power and data.  This is the most common problem.");
+            var strCause3 = String.Format("(3) Another common problem is the USB cable is not securely attached to the device. Make sure the cable is pushed all the way in.");
+            var strCause4 = String.Format("(4) Using the built-in LCD Menu, check that the baud rate is set to 500 Kbps (and not 2.4 Kbps).");
+            var strCause5 = String.Format("(5) Make sure the device is in 'Scan' mode and NOT displaying the LCD menu.");
+            var strCause6 = String.Format("(6) On Windows, check that Device Manager sees the Silicon Labs CP210x USB driver under the 'Ports' node.\nOn MacOS, open a terminal window and run the command 'ls /dev/tty.SLAB'.  If the device is recognized\nthen the response should be '/dev/tty.SLAB_USBtoUART'");
 
             // The format holds placeholders {0}..{20}, matching the 21 arguments. Adding or
             // removing a paragraph means changing both the format and the argument list.
-            String strMessage = String.Format("{0}{1}{2}{3}{4}{5}{6}{7}{8}{9}{10}{11}{12}{13}{14}{15}{16}{17}{18}{19}{20}", strNewline, str1, strNewline, strNewline, str2, strNewline, strNewline, str4, strNewline, strNewline, str5, strNewline, strNewline, str6, strNewline, strNewline, str7, strNewline, strNewline, str8, strNewline);
+            String strMessage = String.Format("{0}{1}{2}{3}{4}{5}{6}{7}{8}{9}{10}{11}{12}{13}{14}{15}{16}{17}{18}{19}{20}", strNewline, strIntro, strNewline, strNewline, strCause1, strNewline, strNewline, strCause2, strNewline, strNewline, strCause3, strNewline, strNewline, strCause4, strNewline, strNewline, strCause5, strNewline, strNewline, strCause6, strNewline);
             // The height limit 1300 is halved inside ShowSimple, giving a maximum of 650.
             await ShowSimple("USB CONNECTION FAILED", strMessage, 1200, 1300);
         }
